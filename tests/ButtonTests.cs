@@ -84,6 +84,10 @@ namespace Ixrito.Tests
             int ups = 0;
             touch.OnUp += id => ups++;
 
+            Scene.SetTouches(Finger(0, TouchPhase.Ended)); // a tap within one frame
+            Run(1);
+            Scene.SetTouches();
+            Run(1);
             Scene.SetTouches(Finger(0, TouchPhase.Began));
             Run(6);
             Assert.True(touch.IsDown());

@@ -79,6 +79,16 @@ namespace Ixrito.Tests
         }
 
         [Fact]
+        public void AlignToCameraWithoutAnAnchorPutsTheContainerAtThePoint()
+        {
+            AlignToCamera align = Aligned(UICamera(), AlignToCamera.ALIGN_HORIZONTAL.LEFT, AlignToCamera.ALIGN_VERTICAL.BOTTOM, 0.0f, 0.0f);
+            align.AlignmentAnchor = null;
+            Run(1);
+
+            AssertAt(-8.8889f, -5.0f, align);
+        }
+
+        [Fact]
         public void AlignToCameraRealignsWhenAlignManagerSeesAChange()
         {
             Camera camera = UICamera();

@@ -76,6 +76,7 @@ namespace Ixrito.Tests
             number.MaxDigits = 4;
             number.Scale = new Vector3(2.0f, 2.0f, 2.0f);
             number.MeshRotation = new Vector3(45.0f, 0.0f, 0.0f);
+            number.transform.rotation = Quaternion.Euler(new Vector3(30.0f, 0.0f, 0.0f));
             Run(1);
 
             number.SetNumber(-42);
@@ -84,7 +85,7 @@ namespace Ixrito.Tests
             Assert.Equal(new[] { "-", "4", "2" }, digits.Take(3).Select(d => d.sharedMesh.name));
             Assert.Null(digits[3].sharedMesh);
             Assert.Equal(new[] { -0.4f, 0.2f, 1.4f }, digits.Take(3).Select(d => (float)System.Math.Round(d.transform.position.x, 3)));
-            Assert.Equal(45.0f, digits[1].transform.rotation.eulerAngles.x, 3);
+            Assert.Equal(75.0f, digits[1].transform.rotation.eulerAngles.x, 3);
         }
 
         [Fact]

@@ -72,7 +72,7 @@ namespace Ixrito.UI
 				// update parent
 				_digits[d].transform.parent = gameObject.transform;
 				// rotate sprite
-				_digits[d].transform.rotation = Quaternion.Euler(MeshRotation);
+				_digits[d].transform.localRotation = Quaternion.Euler(MeshRotation);
 				
 			} // end for
 			_state = STATE.READY;

@@ -135,8 +135,10 @@ namespace Ixrito.UI
             {
                 _lastDown.Leave();
                 _lastDown = null;
-                _fingerID = -1;
             }
+
+            if(leave)
+                _fingerID = -1;
         }
     }
 }

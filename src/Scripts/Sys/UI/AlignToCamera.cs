@@ -79,8 +79,8 @@ namespace Ixrito.UI
                         break;
                 }
                 
-				Vector3 supportiveBottomLeft = AlignCamera.WorldToViewportPoint(AlignmentAnchor.bounds.min);
-				Vector3 supportiveUpRight = AlignCamera.WorldToViewportPoint(AlignmentAnchor.bounds.max);
+				Vector3 supportiveBottomLeft = AlignmentAnchor != null ? AlignCamera.WorldToViewportPoint(AlignmentAnchor.bounds.min) : Vector3.zero;
+				Vector3 supportiveUpRight = AlignmentAnchor != null ? AlignCamera.WorldToViewportPoint(AlignmentAnchor.bounds.max) : Vector3.zero;
 				float supportiveWidth = Mathf.Abs(supportiveUpRight.x - supportiveBottomLeft.x);
 				float supportiveHeight = Mathf.Abs(supportiveUpRight.y - supportiveBottomLeft.y);
 
