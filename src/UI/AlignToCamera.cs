@@ -79,18 +79,18 @@ namespace Ixrito.UI
                         break;
                 }
                 
-				Vector3 supportiveBottomLeft = AlignmentAnchor != null ? AlignCamera.WorldToViewportPoint(AlignmentAnchor.bounds.min) : Vector3.zero;
-				Vector3 supportiveUpRight = AlignmentAnchor != null ? AlignCamera.WorldToViewportPoint(AlignmentAnchor.bounds.max) : Vector3.zero;
-				float supportiveWidth = Mathf.Abs(supportiveUpRight.x - supportiveBottomLeft.x);
-				float supportiveHeight = Mathf.Abs(supportiveUpRight.y - supportiveBottomLeft.y);
+				Vector3 anchorBottomLeft = AlignmentAnchor != null ? AlignCamera.WorldToViewportPoint(AlignmentAnchor.bounds.min) : Vector3.zero;
+				Vector3 anchorTopRight = AlignmentAnchor != null ? AlignCamera.WorldToViewportPoint(AlignmentAnchor.bounds.max) : Vector3.zero;
+				float anchorWidth = Mathf.Abs(anchorTopRight.x - anchorBottomLeft.x);
+				float anchorHeight = Mathf.Abs(anchorTopRight.y - anchorBottomLeft.y);
 
                 switch(HorizontalAlignment)
                 {
                     case ALIGN_HORIZONTAL.LEFT:
-						_viewPortPos.x += (supportiveWidth / 2);
+						_viewPortPos.x += (anchorWidth / 2);
 						break;
                     case ALIGN_HORIZONTAL.RIGHT:
-						_viewPortPos.x -= (supportiveWidth / 2);
+						_viewPortPos.x -= (anchorWidth / 2);
 						break;
                     case ALIGN_HORIZONTAL.CENTER:
                         break;
@@ -99,10 +99,10 @@ namespace Ixrito.UI
                 switch(VerticalAlignment)
                 {
                     case ALIGN_VERTICAL.BOTTOM:
-						_viewPortPos.y += (supportiveHeight / 2);
+						_viewPortPos.y += (anchorHeight / 2);
 						break;
                     case ALIGN_VERTICAL.TOP:
-						_viewPortPos.y -= (supportiveHeight / 2);
+						_viewPortPos.y -= (anchorHeight / 2);
 						break;
                     case ALIGN_VERTICAL.CENTER:
                         break;

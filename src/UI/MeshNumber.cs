@@ -38,8 +38,8 @@ namespace Ixrito.UI
 			private AXIS _translationAxis;
 		/** Array of children containing MeshFilters with the Numbers meshes */
 		private GameObject[] _digits;
-		/** Array containing pointers to the sprites attached to the _digits children objects */
-		private MeshFilter[] _sprites;
+		/** Array containing pointers to the MeshFilters attached to the _digits children objects */
+		private MeshFilter[] _meshFilters;
 		private bool _set;
 		[SerializeField]
 			private int _value = 0;
@@ -50,7 +50,7 @@ namespace Ixrito.UI
 		{
 			// create children for _digits
 			_digits = new GameObject[MaxDigits];
-			_sprites = new MeshFilter[MaxDigits];
+			_meshFilters = new MeshFilter[MaxDigits];
 			
 			for (int d = 0; d < MaxDigits; d++)
 			{
@@ -59,7 +59,7 @@ namespace Ixrito.UI
 				_digits[d].layer = gameObject.layer;
 
 				// create MeshFilter for this digit
-				_sprites[d] = _digits[d].AddComponent<MeshFilter>();
+				_meshFilters[d] = _digits[d].AddComponent<MeshFilter>();
 				// create MeshRenderer for this digit
 				_digits[d].AddComponent<MeshRenderer>().sharedMaterial = Material;
 			
@@ -128,13 +128,13 @@ namespace Ixrito.UI
 					if ((Prefix != null) && (i == 0))
 					{
 						// assign prefix mesh
-						_sprites[i].sharedMesh = Prefix;
-						_sprites[i].mesh = Prefix;
+						_meshFilters[i].sharedMesh = Prefix;
+						_meshFilters[i].mesh = Prefix;
 					}
 					else
 					{
 						// assign next mesh
-						_sprites[i].sharedMesh = Numbers[number[j] - '0'] as Mesh;
+						_meshFilters[i].sharedMesh = Numbers[number[j] - '0'] as Mesh;
 						j++;
 					}
 						
@@ -144,15 +144,15 @@ namespace Ixrito.UI
 					switch (_translationAxis)
 					{
 					case AXIS.X:
-						space = _sprites[i].sharedMesh.bounds.size.x + Spacing;
+						space = _meshFilters[i].sharedMesh.bounds.size.x + Spacing;
 						_digits[i].transform.Translate((offset - space / 2) * Scale.x, 0, 0);
 						break;
 					case AXIS.Y:
-						space = _sprites[i].sharedMesh.bounds.size.y + Spacing;
+						space = _meshFilters[i].sharedMesh.bounds.size.y + Spacing;
 						_digits[i].transform.Translate(0, (offset - space / 2) * Scale.y, 0);
 						break;
 					case AXIS.Z:
-						space = _sprites[i].sharedMesh.bounds.size.z + Spacing;
+						space = _meshFilters[i].sharedMesh.bounds.size.z + Spacing;
 						_digits[i].transform.Translate(0, 0, (offset - space / 2) * Scale.z);
 						break;
 					}
@@ -170,7 +170,7 @@ namespace Ixrito.UI
 				}
 				else
 				{
-					_sprites[i].sharedMesh = null;
+					_meshFilters[i].sharedMesh = null;
 				}
 			} // end for
 			

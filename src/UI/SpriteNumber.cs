@@ -76,7 +76,7 @@ namespace Ixrito.UI
                         if(_updateColour)
                         {
                             _updateColour = false;
-                            UpdateColor();
+                            ApplyColour();
                         }
                     }
                     break;
@@ -97,7 +97,7 @@ namespace Ixrito.UI
             _updateColour = true;
         }
 
-        private void UpdateColor()
+        private void ApplyColour()
         {
             for(int i = 0; i < MaxDigits; i++)
             {
@@ -113,8 +113,8 @@ namespace Ixrito.UI
             int c = 0;
 
             float left = 0.0f;
-            float scale = 0.0f;
-            float scaleLeft = 0.0f;
+            float space = 0.0f;
+            float previousSpace = 0.0f;
             float width = 0.0f;
             float extraX = 0.0f;
 
@@ -136,18 +136,18 @@ namespace Ixrito.UI
 
                     Bounds bounds = _sprites[i].sprite.bounds;
 
-                    scale = bounds.size.x + Spacing;
+                    space = bounds.size.x + Spacing;
 
                     if(i > 0)
                     {
-                        scaleLeft = _sprites[i-1].sprite.bounds.size.x + Spacing;
+                        previousSpace = _sprites[i-1].sprite.bounds.size.x + Spacing;
 
-                        left += (scaleLeft + scale)/2;
-                        width += (scale + scaleLeft) / 2;
+                        left += (previousSpace + space)/2;
+                        width += (space + previousSpace) / 2;
                         _digits[i].transform.Translate(left * Scale.x, 0.0f, 0.0f);
                     }
                     else
-                        width += scale;
+                        width += space;
                 }
                 else
                     _sprites[i].sprite = null;
@@ -156,7 +156,7 @@ namespace Ixrito.UI
 
             if(_alignment == ALIGNMENT.CENTER)
             {
-                width = width - scale;
+                width = width - space;
                 extraX = (width / 2) * Scale.x;
 
                 for(c = 0; c < MaxDigits; c++)

@@ -153,10 +153,10 @@ namespace Ixrito.UI
             distance.y = Mathf.Abs(distance.y);
             distance.z = Mathf.Abs(distance.z);
 
-            float distanceW = Mathf.Max(distance.x, distance.y);
-            distanceW = Mathf.Max(distanceW, distance.z);
+            float maxDistance = Mathf.Max(distance.x, distance.y);
+            maxDistance = Mathf.Max(maxDistance, distance.z);
 
-            _translationSpeed = distanceW / _translationTime;
+            _translationSpeed = maxDistance / _translationTime;
         }
 
         private void SetScaleSpeed()
@@ -167,10 +167,10 @@ namespace Ixrito.UI
             distance.y = Mathf.Abs(distance.y);
             distance.z = Mathf.Abs(distance.z);
 
-            float distanceW = Mathf.Max(distance.x, distance.y);
-            distanceW = Mathf.Max(distanceW, distance.z);
+            float maxDistance = Mathf.Max(distance.x, distance.y);
+            maxDistance = Mathf.Max(maxDistance, distance.z);
 
-            _scaleSpeed = distanceW / _scaleTime;
+            _scaleSpeed = maxDistance / _scaleTime;
         }
 
         private void SetRotationSpeed()
@@ -180,10 +180,10 @@ namespace Ixrito.UI
             distance.y = Mathf.Abs(Mathf.DeltaAngle(UpRotation.y, DownRotation.y));
             distance.z = Mathf.Abs(Mathf.DeltaAngle(UpRotation.z, DownRotation.z));
 
-            float distanceW = Mathf.Max(distance.x,distance.y);
-            distanceW = Mathf.Max(distanceW, distance.z);
+            float maxDistance = Mathf.Max(distance.x,distance.y);
+            maxDistance = Mathf.Max(maxDistance, distance.z);
 
-            _rotationSpeed = distanceW / _rotationTime;             
+            _rotationSpeed = maxDistance / _rotationTime;             
         }
 
         void OnEnable()
@@ -237,29 +237,29 @@ namespace Ixrito.UI
 
         private float TranslateTo(float current, float target)
         {
-            float distanceW = target - current;
-            float timeW;
+            float distance = target - current;
+            float time;
 
-            if(distanceW > _translationMargin) 
+            if(distance > _translationMargin) 
             {
-                timeW = Time.unscaledDeltaTime * _translationSpeed;
+                time = Time.unscaledDeltaTime * _translationSpeed;
 
-                if(current + timeW <= target)
+                if(current + time <= target)
                 {
-                    current += timeW;
+                    current += time;
                 }
                 else
                 {
                     current = target;
                 }
             }
-            else if(distanceW < -_translationMargin) 
+            else if(distance < -_translationMargin) 
             {
-                timeW = Time.unscaledDeltaTime * _translationSpeed;
+                time = Time.unscaledDeltaTime * _translationSpeed;
 
-                if(current - timeW >= target)
+                if(current - time >= target)
                 {
-                    current -= timeW;
+                    current -= time;
                 }
                 else
                 {
