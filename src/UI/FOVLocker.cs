@@ -17,7 +17,7 @@ namespace Ixrito.UI
         {
             // HFOV = 2 * arctan( (ASPECT WIDTH/ASPECT HEIGHT) * tan(VFOV / 2) ) | VFOV = DESIRED FOV.
 
-            float w = (float) DesiredAspectWidth/((float) _camera.aspect * (float) DesiredAspectHeight);
+            float w = (float) DesiredAspectWidth/(_camera.aspect * DesiredAspectHeight);
             _newFOV = Mathf.Atan(w * Mathf.Tan((DesiredFOV / 360.0f) * Mathf.PI )) / Mathf.PI * 360.0f;
 
             if(_newFOV < _camera.fieldOfView)

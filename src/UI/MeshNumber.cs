@@ -134,7 +134,7 @@ namespace Ixrito.UI
 					else
 					{
 						// assign next mesh
-						_meshFilters[i].sharedMesh = Numbers[number[j] - '0'] as Mesh;
+						_meshFilters[i].sharedMesh = Numbers[number[j] - '0'];
 						j++;
 					}
 						

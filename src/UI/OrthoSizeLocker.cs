@@ -15,7 +15,7 @@ namespace Ixrito.UI
         
         private void Lock()
         {
-            float w = (float) DesiredAspectWidth * 1.0f/((float) DesiredAspectHeight);
+            float w = (float) DesiredAspectWidth/DesiredAspectHeight;
             _newSize = (DesiredSize * w) / _camera.aspect;
 
             if(_newSize < _camera.orthographicSize)
