@@ -1,4 +1,4 @@
-// The start: plays Unity's part for the Ixrito scripts. One scene is built in code on the Unity stand-in
+// Plays Unity's part for the Ixrito scripts. One scene is built in code on the Unity stand-in
 // (stubs/UnityEngine), with blank placeholder art, and its frames run on scripted mouse and key input.
 using System;
 using System.Linq;
